@@ -34,11 +34,11 @@ namespace MelnoLia.Settings
         public override string Name => "PTRoamingUserSettingsProvider";
 
         /// <summary>
-        /// Returns the roaming user data path, which is used directly as the file to load and save.
+        /// Returns the XML file in the product's folder under the roaming user data path.
         /// </summary>
         protected override string GetSettingsFilePath()
         {
-            return AppData.GetRoamingUserDataPath();
+            return AppData.GetRoamingUserSettingFilePath();
         }
     }
 }
