@@ -108,6 +108,22 @@ namespace Tests
         }
 
         [Fact]
+        public void ResetBringsTheDefaultsBack()
+        {
+            PhotoSettings settings = SaveValues("blue", "large", "right");
+
+            // As .NET Framework's ApplicationSettingsBase.Reset does; Mono's saves the current values
+            // again between these two steps.
+            foreach (SettingsProperty property in settings.Properties)
+                ((IApplicationSettingsProvider)property.Provider).Reset(settings.Context);
+            settings.Reload();
+
+            Assert.Equal(new[] { "red", "small", "left" }, new[] { settings.Color, settings.Size, settings.Side });
+            settings.Save();
+            Assert.Equal("red", StoredValue(Files[0], "Color"));
+        }
+
+        [Fact]
         public void UpgradeImportsTheStandardProvidersValuesOnlyWhenNoFileExists()
         {
             OldPhotoSettings old = new OldPhotoSettings { Color = "blue", Size = "large", Side = "right" };

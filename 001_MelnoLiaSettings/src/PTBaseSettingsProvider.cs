@@ -174,13 +174,13 @@ namespace MelnoLia.Settings
         }
 
         /// <summary>
-        /// Only deletes the file; an already loaded document stays cached and is written back on
-        /// the next save.
+        /// Deletes the file and drops the loaded document, so the next read starts from the defaults.
         /// </summary>
         public void Reset(SettingsContext context)
         {
             if (File.Exists(GetSettingsFilePath()))
                 File.Delete(GetSettingsFilePath());
+            settingsXml = null;
         }
 
         public void Upgrade(SettingsContext context, SettingsPropertyCollection properties)
