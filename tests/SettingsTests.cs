@@ -68,6 +68,12 @@ namespace Tests
             return xml.SelectSingleNode("Settings/" + name).InnerText;
         }
 
+        private static void AssertStored(string color, string size, string side)
+        {
+            Assert.Equal(new[] { color, size, side },
+                new[] { StoredValue(Files[0], "Color"), StoredValue(Files[1], "Size"), StoredValue(Files[2], "Side") });
+        }
+
         [Fact]
         public void SavedValuesComeBackFromEachProvidersFile()
         {
@@ -75,9 +81,7 @@ namespace Tests
 
             PhotoSettings loaded = new PhotoSettings();
             Assert.Equal(new[] { "blue", "large", "right" }, new[] { loaded.Color, loaded.Size, loaded.Side });
-            Assert.Equal("blue", StoredValue(Files[0], "Color"));
-            Assert.Equal("large", StoredValue(Files[1], "Size"));
-            Assert.Equal("right", StoredValue(Files[2], "Side"));
+            AssertStored("blue", "large", "right");
         }
 
         [Fact]
@@ -120,7 +124,7 @@ namespace Tests
 
             Assert.Equal(new[] { "red", "small", "left" }, new[] { settings.Color, settings.Size, settings.Side });
             settings.Save();
-            Assert.Equal("red", StoredValue(Files[0], "Color"));
+            AssertStored("red", "small", "left");
         }
 
         [Fact]
@@ -131,14 +135,12 @@ namespace Tests
             {
                 old.Save();
                 Upgrade(new PhotoSettings(), old.Context);
-                Assert.Equal("blue", StoredValue(Files[0], "Color"));
-                Assert.Equal("large", StoredValue(Files[1], "Size"));
-                Assert.Equal("right", StoredValue(Files[2], "Side"));
+                AssertStored("blue", "large", "right");
 
                 old.Color = "green";
                 old.Save();
                 Upgrade(new PhotoSettings(), old.Context);
-                Assert.Equal("blue", StoredValue(Files[0], "Color"));
+                AssertStored("blue", "large", "right");
             }
             finally
             {
