@@ -48,12 +48,10 @@ namespace MelnoLia.Settings
                     }
                     catch (Exception)
                     {
-                        XmlDeclaration xmldecl;
-                        xmldecl = settingsXml.CreateXmlDeclaration("1.0", "utf-8", string.Empty);
+                        XmlDeclaration xmldecl = settingsXml.CreateXmlDeclaration("1.0", "utf-8", string.Empty);
                         settingsXml.AppendChild(xmldecl);
 
-                        XmlNode node = null;
-                        node = settingsXml.CreateNode(XmlNodeType.Element, SettingsRootNode, "");
+                        XmlNode node = settingsXml.CreateNode(XmlNodeType.Element, SettingsRootNode, "");
                         settingsXml.AppendChild(node);
                     }
                 }
@@ -211,9 +209,9 @@ namespace MelnoLia.Settings
         public static SettingsPropertyCollection GetSettingsWithoutCustomProvider(SettingsPropertyCollection allPropos)
         {
             SettingsPropertyCollection errorSettings = new SettingsPropertyCollection();
-            foreach (System.Configuration.SettingsProperty item in allPropos)
+            foreach (SettingsProperty item in allPropos)
             {
-                if (item.Provider is System.Configuration.LocalFileSettingsProvider)
+                if (item.Provider is LocalFileSettingsProvider)
                 {
                     bool isLocalApplicationScopeSetting = false;
                     foreach (System.Collections.DictionaryEntry attr in item.Attributes)
@@ -237,7 +235,7 @@ namespace MelnoLia.Settings
             if (errorSettings.Count > 0)
             {
                 string settingName = string.Empty;
-                foreach (System.Configuration.SettingsProperty item in errorSettings)
+                foreach (SettingsProperty item in errorSettings)
                 {
                     // Each name goes on its own indented bullet line, e.g. two settings give two
                     // lines after the colon.
