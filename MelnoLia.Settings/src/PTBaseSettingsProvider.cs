@@ -234,14 +234,14 @@ namespace MelnoLia.Settings
             SettingsPropertyCollection errorSettings = GetSettingsWithoutCustomProvider(allPropos);
             if (errorSettings.Count > 0)
             {
-                string settingName = string.Empty;
+                string settingNames = string.Empty;
                 foreach (SettingsProperty item in errorSettings)
                 {
                     // Each name goes on its own indented bullet line, e.g. two settings give two
                     // lines after the colon.
-                    settingName = settingName + Environment.NewLine + "   * " + item.Name;
+                    settingNames = settingNames + Environment.NewLine + "   * " + item.Name;
                 }
-                throw new Exception("Internal Error! Some of settings have not set custom provider:" + settingName);
+                throw new Exception("Internal Error! Some of settings have not set custom provider:" + settingNames);
             }
         }
         #endregion
